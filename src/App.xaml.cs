@@ -1,0 +1,5 @@
+using System.Windows;
+namespace SelleFen
+{
+    public partial class App : Application { }
+}
