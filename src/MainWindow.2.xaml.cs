@@ -179,8 +179,9 @@ namespace SelleFen
                     dynamic data = d.SelectToken("DATA");
 
                     int data_count = data.Count;
-                    int row_count_max = 5;
-                    int quotient = data_count / row_count_max;
+                    int row_count_max = 4;
+                    // One pass per part; an order with no lines still makes one pass.
+                    int quotient = (data_count - 1) / row_count_max;
                     quotient += 1;
 
                     for (int seq = 0; seq < quotient; seq++)
@@ -190,68 +191,18 @@ namespace SelleFen
                         d = JsonConvert.DeserializeObject(json);
 
 
-                        if (seq == 0)
+                        // Keeps only the lines of this part, from the last line back so that
+                        // the indexes still to be read do not move.
+                        for (int i = data_count - 1; i >= 0; i--)
                         {
-                            for (int i = 4; i < data_count; i++)
+                            if (i / row_count_max != seq)
                             {
-                                d.SelectToken("DATA[4]").Remove();
-                            }
-                        }
-                        else if (seq == 1)
-                        {
-                            for (int i = 0; i < data_count; i++)
-                            {
-                                if (i <= 3 || i >= 8)
-                                {
-                                    if (i < 8)
-                                    {
-                                        d.SelectToken("DATA[0]").Remove();
-                                    }
-                                    else
-                                    {
-                                        d.SelectToken("DATA[4]").Remove();
-                                    }
-                                }
-                            }
-                        }
-                        else if (seq == 2)
-                        {
-                            for (int i = 0; i < data_count; i++)
-                            {
-                                if (i <= 7 || i >= 12)
-                                {
-                                    if (i < 12)
-                                    {
-                                        d.SelectToken("DATA[0]").Remove();
-                                    }
-                                    else
-                                    {
-                                        d.SelectToken("DATA[4]").Remove();
-                                    }
-                                }
-                            }
-                        }
-                        else if (seq == 3)
-                        {
-                            for (int i = 0; i < data_count; i++)
-                            {
-                                if (i <= 11 || i >= 16)
-                                {
-                                    if (i < 16)
-                                    {
-                                        d.SelectToken("DATA[0]").Remove();
-                                    }
-                                    else
-                                    {
-                                        d.SelectToken("DATA[4]").Remove();
-                                    }
-                                }
+                                d.SelectToken("DATA[" + i + "]").Remove();
                             }
                         }
 
-                        // Only passes 0 to 3 are trimmed; a pass with seq 4 or more keeps the
-                        // whole DATA array. Every part repeats the header fields, so all parts
-                        // share order_no, wait_no and bill_no.
+                        // Every part repeats the header fields, so all parts share order_no,
+                        // wait_no and bill_no.
                         String store_nm = ((string)d.SelectToken("STORE_NM")) ?? "";
                         String bill_no = ((string)d.SelectToken("BILL_NO")) ?? "";
                         int wait_no = (int)d.SelectToken("WAIT_NO");

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using SelleFen.Common;
@@ -467,6 +468,65 @@ namespace SelleFen {
             } catch (Exception) {
 
                 
+            }
+        }
+
+        /// <summary>
+        /// Shows in each shown slot the time since its order.
+        /// </summary>
+        void NowTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e) {
+            Dispatcher.BeginInvoke(new Action(() => {
+                try {
+                    for (int x = 1; x <= ConstantsValue.ORDER_SLOT_COUNT; x++) {
+                        if (((Grid)FindName("GridOrder" + x.ToString())).Visibility != Visibility.Visible) continue;
+                        TimeSpan progress = DateTime.Now - Convert.ToDateTime(((Label)FindName("OrderDt" + x.ToString())).Content.ToString());
+                        ((Label)FindName("ProgressDt" + x.ToString())).Content = progress.ToString(@"hh\:mm\:ss");
+                    }
+                } catch (Exception ex) {
+                    Log.WriteLog("NowTimer Error:" + ex.Message);
+                }
+            }));
+        }
+
+        private void ImagePrev_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) {
+            if (ConstantsValue.CURR_PAGE > 1) ConstantsValue.CURR_PAGE--;
+            RefreshUI();
+        }
+
+        private void ImageNext_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) {
+            if (ConstantsValue.CURR_PAGE < ConstantsValue.TOTAL_PAGE) ConstantsValue.CURR_PAGE++;
+            RefreshUI();
+        }
+
+        private void ImageConfig_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) {
+            new PopupConfigWindow().ShowDialog();
+            RefreshUI();
+        }
+
+        private void ImageExit_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) {
+            new PopupCloseWindow().ShowDialog();
+        }
+
+        private void ImageKeypad_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) {
+            new CallWindow(CallDIDByManual).ShowDialog();
+        }
+
+        private void ImageOptionClose_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) {
+            ((Grid)FindName("GridMoreOption" + ((FrameworkElement)sender).Tag)).Visibility = Visibility.Hidden;
+        }
+
+        /// <summary>
+        /// Switches the order between waiting and cooking.
+        /// </summary>
+        private void ButtonCooking_MouseLeftButtonUp(object sender, MouseButtonEventArgs e) {
+            try {
+                SQLiteCommand cmd = new SQLiteCommand("update order_main set is_cooking=1-is_cooking where order_idx=@orderIdx", ConstantsValue.SQLCONN);
+                cmd.Parameters.AddWithValue("@orderIdx", ((Label)FindName("OrderIdx" + ((FrameworkElement)sender).Tag)).Content.ToString());
+                cmd.ExecuteNonQuery();
+                cmd.Dispose();
+                RefreshUI();
+            } catch (Exception ex) {
+                Log.WriteLog("Cooking Error:" + ex.Message);
             }
         }
     }

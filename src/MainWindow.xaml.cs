@@ -1,6 +1,5 @@
 using Newtonsoft.Json.Linq;
 using SelleFen.Common;
-using SelleFen.Download;
 using SelleFen.NetLib;
 using System;
 using System.Data;
@@ -15,7 +14,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using WPF.JoshSmith.ServiceProviders.UI;
 
 namespace SelleFen
 
@@ -180,6 +178,7 @@ namespace SelleFen
                 _Server.Start();
 
                 callProcess = new Thread(new ThreadStart(process));
+                callProcess.IsBackground = true;
                 callProcess.Start();
                 //Tcp End
             }

@@ -104,17 +104,17 @@ namespace SelleFen
         /// <summary>
         /// Nothing is awaited, so this runs synchronously and returns an already completed Task.
         /// </summary>
-        static async Task Connected()
+        internal static async Task Connected()
         {
             Console.WriteLine("*** did connected");
         }
 
-        static async Task Disconnected()
+        internal static async Task Disconnected()
         {
             Console.WriteLine("*** did disconnected");
         }
 
-        static async Task DataReceived(byte[] data)
+        internal static async Task DataReceived(byte[] data)
         {
             // The payload is decoded as UTF-8 and prefixed with the configured DID address.
             Console.WriteLine($"[{Common.ConstantsValue.config.DID_IP}:{Common.ConstantsValue.config.DID_PORT}] {Encoding.UTF8.GetString(data)}");
