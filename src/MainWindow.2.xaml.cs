@@ -18,12 +18,13 @@ namespace SelleFen
         /// Stores one order message as an order_main row plus one order_menu row per DATA line.
         /// When MENU_SCROLL is "보이기" the order is stored whole under one ORDER_IDX. With any other
         /// value it is cut into parts of four lines, and each part is stored as its own order with
-        /// its own ORDER_IDX. Every failure is logged and swallowed, so the caller never learns of
-        /// it.
+        /// its own ORDER_IDX. The message is stored in one transaction, so a failure stores none of
+        /// it; every failure is logged and swallowed, so the caller never learns of it.
         /// </summary>
         static void InsertToDb(String json)
         {
 
+            SQLiteTransaction transaction = ConstantsValue.SQLCONN.BeginTransaction();
             try
             {
                
@@ -79,8 +80,8 @@ namespace SelleFen
                     cmd.ExecuteNonQuery();
                     cmd.Dispose();
 
-                    // A missing DATA array throws here, after the order_main row is already
-                    // written.
+                    // A missing DATA array throws here, after the order_main row is written; the
+                    // rollback removes it.
                     int row_count = d.DATA.Count;
 
                     if (row_count > 0)
@@ -104,7 +105,8 @@ namespace SelleFen
                             int ef_5_q = 0;
 
                             // Each line needs an OPTION array, which may be empty. Without it this
-                            // throws partway through the order, and the rows written so far stay.
+                            // throws partway through the order, and the rows written so far are
+                            // rolled back.
                             int option_count = ((d.SelectToken("DATA[" + i + "].OPTION"))).Count;
 
                             if (option_count > 0)
@@ -164,7 +166,8 @@ namespace SelleFen
                     }
 
                     // Advanced only after every row is written. An exception before this point
-                    // leaves it unchanged, so the next message uses the same value.
+                    // leaves it unchanged, so the next message uses the same value, which the
+                    // rollback has freed.
                     ConstantsValue.ORDER_IDX++;
 
                 }
@@ -319,12 +322,17 @@ namespace SelleFen
 
                 }
 
+                transaction.Commit();
             }
             catch (Exception ex)
             {
-                // Only the message text is logged. Rows inserted before the failure stay in the
-                // database.
+                // Only the message text is logged. Rows inserted before the failure are rolled back
+                // when the transaction is disposed uncommitted.
                 Log.WriteLog("InsertToDb Error:" + ex.Message);
+            }
+            finally
+            {
+                transaction.Dispose();
             }
         }
     }

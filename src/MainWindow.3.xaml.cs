@@ -17,9 +17,10 @@ namespace SelleFen {
         static void RefreshUI() {
 
             try {
-                // The work is queued on the UI thread and this method returns at once. An
-                // exception thrown inside the queued action is raised on that thread, not caught
-                // by the catch below.
+                // The work is queued on the UI thread and this method returns at once. A row
+                // that fails to show is logged there, and the reader is closed and the counts
+                // shown all the same. Any other exception inside the queued action is raised on
+                // that thread, not caught by the catch below.
                 Instance.Dispatcher.BeginInvoke(new Action(() => {
 
                     
@@ -60,76 +61,80 @@ namespace SelleFen {
                     }
                     SQLiteCommand cmd1 = new SQLiteCommand(SQL1, ConstantsValue.SQLCONN);
                     SQLiteDataReader reader1 = cmd1.ExecuteReader();
-                    while (reader1.Read()) {
-                        // Only slots 1 to 8 are filled, whatever ORDER_SLOT_COUNT is. Any further
-                        // rows are still read, and order_slot still advances past them.
-                        if (order_slot >= 1 && order_slot <= 8) {
-                            string storeName = reader1["store_name"].ToString();
-                            // This is set on every row, so the label ends with the store name of
-                            // the last row read.
-                            Instance.LabelStoreName.Content = storeName;
-                            Label lblOrderIdx = (Label)Instance.FindName("OrderIdx" + order_slot.ToString());
-                            lblOrderIdx.Content = reader1["order_idx"].ToString();
-                            Label lblOrderNumber = (Label)Instance.FindName("OrderNumber" + order_slot.ToString());
-                            lblOrderNumber.Content = reader1["order_no"].ToString();
-                            Label lblOrderDt = (Label)Instance.FindName("OrderDt" + order_slot.ToString());
-                            lblOrderDt.Content = GetTimeFromDate(reader1["order_dt"].ToString());
-                            // Blue stays only when is_out is not 0, 1 or 2, because each of those
-                            // values overrides it.
-                            lblOrderNumber.Foreground = Brushes.Blue;
-                            int is_out = Convert.ToInt32(reader1["is_out"].ToString());
-                            // is_out 0 hides both round badges, 1 shows ImageOutRound and 2 shows
-                            // ImageOut1Round. Any other value leaves the badges and the release
-                            // image as ClearUI or the last refresh left them.
-                            if (is_out == 0) {
-                                ((Image)Instance.FindName("ImageOutRound" + order_slot.ToString())).Visibility = Visibility.Hidden;
-                                BrushConverter brushConverter = new BrushConverter();
-                                lblOrderNumber.Foreground = (Brush)brushConverter.ConvertFrom("#663333");
+                    try {
+                        while (reader1.Read()) {
+                            // Only slots 1 to 8 are filled, whatever ORDER_SLOT_COUNT is. Any further
+                            // rows are still read, and order_slot still advances past them.
+                            if (order_slot >= 1 && order_slot <= 8) {
+                                string storeName = reader1["store_name"].ToString();
+                                // This is set on every row, so the label ends with the store name of
+                                // the last row read.
+                                Instance.LabelStoreName.Content = storeName;
+                                Label lblOrderIdx = (Label)Instance.FindName("OrderIdx" + order_slot.ToString());
+                                lblOrderIdx.Content = reader1["order_idx"].ToString();
+                                Label lblOrderNumber = (Label)Instance.FindName("OrderNumber" + order_slot.ToString());
+                                lblOrderNumber.Content = reader1["order_no"].ToString();
+                                Label lblOrderDt = (Label)Instance.FindName("OrderDt" + order_slot.ToString());
+                                lblOrderDt.Content = GetTimeFromDate(reader1["order_dt"].ToString());
+                                // Blue stays only when is_out is not 0, 1 or 2, because each of those
+                                // values overrides it.
+                                lblOrderNumber.Foreground = Brushes.Blue;
+                                int is_out = Convert.ToInt32(reader1["is_out"].ToString());
+                                // is_out 0 hides both round badges, 1 shows ImageOutRound and 2 shows
+                                // ImageOut1Round. Any other value leaves the badges and the release
+                                // image as ClearUI or the last refresh left them.
+                                if (is_out == 0) {
+                                    ((Image)Instance.FindName("ImageOutRound" + order_slot.ToString())).Visibility = Visibility.Hidden;
+                                    BrushConverter brushConverter = new BrushConverter();
+                                    lblOrderNumber.Foreground = (Brush)brushConverter.ConvertFrom("#663333");
 
-                                ((Image)Instance.FindName("ImageOut1Round" + order_slot.ToString())).Visibility = Visibility.Hidden;
+                                    ((Image)Instance.FindName("ImageOut1Round" + order_slot.ToString())).Visibility = Visibility.Hidden;
 
-                                Uri uri = new Uri(@"Resources/Send_L 238x47.png", UriKind.Relative);
-                                ((Image)Instance.FindName("ButtonReleaseAll" + order_slot.ToString())).Source = new BitmapImage(uri);
-                            } else if (is_out == 1) {
-                                ((Image)Instance.FindName("ImageOutRound" + order_slot.ToString())).Visibility = Visibility.Visible;
-                                BrushConverter brushConverter = new BrushConverter();
-                                lblOrderNumber.Foreground = (Brush)brushConverter.ConvertFrom("#df04b6");
+                                    Uri uri = new Uri(@"Resources/Send_L 238x47.png", UriKind.Relative);
+                                    ((Image)Instance.FindName("ButtonReleaseAll" + order_slot.ToString())).Source = new BitmapImage(uri);
+                                } else if (is_out == 1) {
+                                    ((Image)Instance.FindName("ImageOutRound" + order_slot.ToString())).Visibility = Visibility.Visible;
+                                    BrushConverter brushConverter = new BrushConverter();
+                                    lblOrderNumber.Foreground = (Brush)brushConverter.ConvertFrom("#df04b6");
 
-                                ((Image)Instance.FindName("ImageOut1Round" + order_slot.ToString())).Visibility = Visibility.Hidden;
+                                    ((Image)Instance.FindName("ImageOut1Round" + order_slot.ToString())).Visibility = Visibility.Hidden;
 
-                                Uri uri = new Uri(@"Resources/packing_out.png", UriKind.Relative);
-                                ((Image)Instance.FindName("ButtonReleaseAll" + order_slot.ToString())).Source = new BitmapImage(uri);
+                                    Uri uri = new Uri(@"Resources/packing_out.png", UriKind.Relative);
+                                    ((Image)Instance.FindName("ButtonReleaseAll" + order_slot.ToString())).Source = new BitmapImage(uri);
 
-                            } else if (is_out == 2) {
-                                ((Image)Instance.FindName("ImageOutRound" + order_slot.ToString())).Visibility = Visibility.Hidden;
-                                ((Image)Instance.FindName("ImageOut1Round" + order_slot.ToString())).Visibility = Visibility.Visible;
-                                BrushConverter brushConverter = new BrushConverter();
-                                lblOrderNumber.Foreground = (Brush)brushConverter.ConvertFrom("#3f48cc");
+                                } else if (is_out == 2) {
+                                    ((Image)Instance.FindName("ImageOutRound" + order_slot.ToString())).Visibility = Visibility.Hidden;
+                                    ((Image)Instance.FindName("ImageOut1Round" + order_slot.ToString())).Visibility = Visibility.Visible;
+                                    BrushConverter brushConverter = new BrushConverter();
+                                    lblOrderNumber.Foreground = (Brush)brushConverter.ConvertFrom("#3f48cc");
 
-                                Uri uri = new Uri(@"Resources/packing_out1.png", UriKind.Relative);
-                                ((Image)Instance.FindName("ButtonReleaseAll" + order_slot.ToString())).Source = new BitmapImage(uri);
+                                    Uri uri = new Uri(@"Resources/packing_out1.png", UriKind.Relative);
+                                    ((Image)Instance.FindName("ButtonReleaseAll" + order_slot.ToString())).Source = new BitmapImage(uri);
+
+                                }
+
+                                int is_cooking = Convert.ToInt32(reader1["is_cooking"].ToString());
+                                // ClearUI does not reset this image, so a value other than 0 or 1
+                                // keeps the image of the last order shown in this slot.
+                                if (is_cooking == 0) {
+                                    Uri uri = new Uri(@"Resources/Cook.png", UriKind.Relative);
+                                    ((Image)Instance.FindName("ButtonCooking" + order_slot.ToString())).Source = new BitmapImage(uri);
+                                } else if (is_cooking == 1) {
+                                    Uri uri = new Uri(@"Resources/Cooking.png", UriKind.Relative);
+                                    ((Image)Instance.FindName("ButtonCooking" + order_slot.ToString())).Source = new BitmapImage(uri);
+                                }
+
+                                ((Grid)Instance.FindName("GridOrder" + order_slot.ToString())).Visibility = Visibility.Visible;
+
+
+                                // 하위 메뉴들 표시
+                                RefreshSubMenuUI(order_slot, lblOrderIdx.Content.ToString() , lblOrderNumber.Content.ToString());
 
                             }
-
-                            int is_cooking = Convert.ToInt32(reader1["is_cooking"].ToString());
-                            // ClearUI does not reset this image, so a value other than 0 or 1
-                            // keeps the image of the last order shown in this slot.
-                            if (is_cooking == 0) {
-                                Uri uri = new Uri(@"Resources/Cook.png", UriKind.Relative);
-                                ((Image)Instance.FindName("ButtonCooking" + order_slot.ToString())).Source = new BitmapImage(uri);
-                            } else if (is_cooking == 1) {
-                                Uri uri = new Uri(@"Resources/Cooking.png", UriKind.Relative);
-                                ((Image)Instance.FindName("ButtonCooking" + order_slot.ToString())).Source = new BitmapImage(uri);
-                            }
-
-                            ((Grid)Instance.FindName("GridOrder" + order_slot.ToString())).Visibility = Visibility.Visible;
-
-
-                            // 하위 메뉴들 표시
-                            RefreshSubMenuUI(order_slot, lblOrderIdx.Content.ToString() , lblOrderNumber.Content.ToString());
-
+                            order_slot++;
                         }
-                        order_slot++;
+                    } catch (Exception ex) {
+                        Log.WriteLog("RefreshUI Error:" + ex.Message);
                     }
                     reader1.Close();
 
@@ -158,6 +163,7 @@ namespace SelleFen {
         /// order_idx and order_no must match.
         /// </summary>
         static void RefreshSubMenuUI(int order_slot , string orderIdx , string orderNo) {
+            SQLiteDataReader reader1 = null;
             try {
                 StackPanel panel = (StackPanel)Instance.FindName("OrderMenu" + order_slot.ToString());
                 string SQL1 = "select order_idx, sub_idx, order_no , prod_nm , prod_qty , msg , " +
@@ -169,7 +175,7 @@ namespace SelleFen {
                 SQLiteCommand cmd1 = new SQLiteCommand(SQL1, ConstantsValue.SQLCONN);
                 cmd1.Parameters.AddWithValue("@orderIdx", orderIdx);
                 cmd1.Parameters.AddWithValue("@orderNo", orderNo);
-                SQLiteDataReader reader1 = cmd1.ExecuteReader();
+                reader1 = cmd1.ExecuteReader();
                 while (reader1.Read()) {
                     OrderMenuControl orderMenuControl = new OrderMenuControl(order_slot);
                     
@@ -185,7 +191,7 @@ namespace SelleFen {
                     orderMenuControl.OrderIdx.Content = Convert.ToInt32(reader1["order_idx"]);
                     orderMenuControl.OrderSubIdx.Content = Convert.ToInt32(reader1["sub_idx"]);
                     // A NULL in any text column cast here makes the cast throw. The catch then
-                    // stops the panel at the rows already added.
+                    // closes the reader and stops the panel at the rows already added.
                     orderMenuControl.LabelProdName.Content = (string)reader1["PROD_NM"];
                     orderMenuControl.LabelProdName.FontSize = ConstantsValue.config.FONT_SIZE;
                     orderMenuControl.LabelProdQty.Content = Convert.ToInt32(reader1["PROD_QTY"]).ToString();
@@ -228,6 +234,7 @@ namespace SelleFen {
                 }
                 reader1.Close();
             } catch (Exception ex) {
+                reader1?.Close();
                 Log.WriteLog("RefreshMenuUI Error:" + ex.Message);
             }
         }
@@ -337,6 +344,7 @@ namespace SelleFen {
 
                 // An empty list still reports one page, so the page label never reads 0.
                 if (cnt == 0) {
+                    reader1.Close();
                     return 1;
                 }
                 // Rounds up: 17 orders with 8 slots gives 2, plus 1 for the remainder, so 3 pages.
@@ -378,14 +386,14 @@ namespace SelleFen {
 
         /// <summary>
         /// Shows the slot's option popup for one dish, looked up by order_idx and sub_idx only.
-        /// Errors are swallowed with no log.
+        /// The popup shows once it is filled; an error is logged and leaves it as it was.
         /// </summary>
         public void SetViewMoreOption(int order_slot, string orderIdx , string orderSubIdx) {
+            SQLiteDataReader reader1 = null;
             try {
 
                 Grid gridMoreOption = (Grid)Instance.FindName("GridMoreOption" + order_slot.ToString());
                 if (gridMoreOption != null) {
-                    gridMoreOption.Visibility = Visibility.Visible;
                    
                     #region DB
                     string SQL1 = "select order_idx, sub_idx, order_no , prod_nm , prod_qty , msg , " +
@@ -409,7 +417,7 @@ namespace SelleFen {
                     SQLiteCommand cmd1 = new SQLiteCommand(SQL1, ConstantsValue.SQLCONN);
                     cmd1.Parameters.AddWithValue("@orderIdx", orderIdx);
                     cmd1.Parameters.AddWithValue("@orderSubIdx", orderSubIdx);
-                    SQLiteDataReader reader1 = cmd1.ExecuteReader();
+                    reader1 = cmd1.ExecuteReader();
                     // If no row matches, the popup shows an empty name, quantity "0" and no
                     // options.
                     while (reader1.Read()) {
@@ -464,10 +472,11 @@ namespace SelleFen {
                     if (option_nm5 != "")
                         labelOption5.Content = option_nm5 + " " + option_qty5.ToString() + "개";
                     #endregion
+                    gridMoreOption.Visibility = Visibility.Visible;
                 }
-            } catch (Exception) {
-
-                
+            } catch (Exception ex) {
+                reader1?.Close();
+                Log.WriteLog("SetViewMoreOption Error:" + ex.Message);
             }
         }
 

@@ -40,7 +40,7 @@ namespace SelleFen
         protected override void OnClosed(EventArgs e)
         {
             base.OnClosed(e);
-            _Server.Dispose();
+            _Server?.Dispose();
             Instance = null;
         }
 

@@ -20,7 +20,7 @@ namespace SelleFen
             InitializeComponent();
             order_slot = _order_slot;
             // Handlers are attached on Loaded and removed on Unloaded, so a control that is
-            // removed and re-added keeps exactly one subscription per button.
+            // removed and re-added keeps exactly one subscription per button and its slot.
             this.Loaded += new RoutedEventHandler(OrderMenuControl_Loaded);
             this.Unloaded += new RoutedEventHandler(OrderMenuControl_Unloaded);
 
@@ -30,9 +30,6 @@ namespace SelleFen
         {
             try
             {
-                // After unload the slot reads 0, so any later use passes slot 0 rather than the
-                // original row.
-                order_slot = 0;
                 this.ButtonReleaseOne.MouseLeftButtonUp -= this.ButtonReleaseOne_MouseLeftButtonUp;
                 this.ButtonOptionMore.MouseLeftButtonUp -= this.ButtonOptionMore_MouseLeftButtonUp;
             }
@@ -58,17 +55,17 @@ namespace SelleFen
         {
             try
             {
-                // Throws if the label content was never set; the catch below absorbs it.
+                // Throws if the label content was never set; the catch below logs it.
                 string orderIdx = OrderIdx.Content.ToString();
                 string orderSubIdx = OrderSubIdx.Content.ToString();
                 // Acts only while a MainWindow is the active window; otherwise SingleOrDefault
-                // yields null and the catch below swallows the resulting exception, so the click
+                // yields null and the catch below logs the resulting exception, so the click
                 // does nothing.
                 Application.Current.Windows.OfType<MainWindow>().SingleOrDefault(x => x.IsActive == true).SetViewMoreOption(order_slot, orderIdx, orderSubIdx);
             }
             catch (Exception ex)
             {
-
+                Common.Log.WriteLog("OptionMore Error:" + ex.Message);
             }
         }
 
@@ -97,7 +94,7 @@ namespace SelleFen
             }
             catch (Exception ex)
             {
-
+                Common.Log.WriteLog("ReleaseOne Error:" + ex.Message);
             }
         }
 

@@ -27,11 +27,8 @@ namespace SelleFen
             try
             {
                 LabelSave.MouseLeftButtonUp += new MouseButtonEventHandler(LabelSave_MouseLeftButtonUp);
-                var localhost = Common.Util.GetLocalIp();
-
-                // Shows this machine's own address, not the stored SERVER_IP; saving writes this
-                // box into SERVER_IP.
-                TextBoxPosIP.Text = localhost;
+                // Shows the stored SERVER_IP; saving writes this box back into SERVER_IP.
+                TextBoxPosIP.Text = Common.ConstantsValue.config.SERVER_IP;
 
                 string DID_IP = Common.ConstantsValue.config.DID_IP;
                 TextBoxDidIP.Text = DID_IP;
