@@ -50,9 +50,11 @@ namespace SelleFen
                     int is_cooking = 0;
 
                     // This check comes before the first insert, so a message without ORDER_DT
-                    // writes nothing.
+                    // writes nothing. The transaction ends before the box is shown, so the
+                    // board's own writes made while the box is open are not rolled back with it.
                     if (order_dt.Equals(""))
                     {
+                        transaction.Rollback();
                         System.Windows.MessageBox.Show("프로토콜 에러: 날짜 전송안됨.");
                         return;
                     }
