@@ -18,15 +18,15 @@ namespace SelleFen
             // Handlers are attached on Loaded and removed on Unloaded, because a control can be
             // loaded again after unloading. Attaching in both the constructor and Loaded would run
             // each handler twice, and one press would add two digits.
-            Loaded += CallWindow_Loaded;
-            Unloaded += CallWindow_Unloaded;
+            Loaded += CallManualWindow_Loaded;
+            Unloaded += CallManualWindow_Unloaded;
         }
 
         /// <summary>
-        /// This must remove exactly the handlers CallWindow_Loaded adds. A handler left attached
-        /// after a reload would fire twice per press.
+        /// This must remove exactly the handlers CallManualWindow_Loaded adds. A handler left
+        /// attached after a reload would fire twice per press.
         /// </summary>
-        private void CallWindow_Unloaded(object sender, RoutedEventArgs e)
+        private void CallManualWindow_Unloaded(object sender, RoutedEventArgs e)
         {
             try
             {
@@ -67,9 +67,9 @@ namespace SelleFen
         }
 
         /// <summary>
-        /// Any handler added here needs a matching removal in CallWindow_Unloaded.
+        /// Any handler added here needs a matching removal in CallManualWindow_Unloaded.
         /// </summary>
-        private void CallWindow_Loaded(object sender, RoutedEventArgs e)
+        private void CallManualWindow_Loaded(object sender, RoutedEventArgs e)
         {
             try
             {

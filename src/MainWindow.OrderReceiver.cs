@@ -78,7 +78,7 @@ namespace SelleFen
         void Init()
         {
             Directory.CreateDirectory(Log.LOG_DB_DIRECTORY);
-            ConstantsValue.SQLCONN = new SQLiteConnection("Data Source=" + ConstantsValue.ORDER_DB_FIlE);
+            ConstantsValue.SQLCONN = new SQLiteConnection("Data Source=" + ConstantsValue.ORDER_DB_FILE);
             ConstantsValue.SQLCONN.Open();
             SQLiteCommand cmd = new SQLiteCommand("create table if not exists order_main(order_idx integer, store_name text, bill_no text, wait_no integer, " +
                 "order_no integer, order_dt text, is_all_release integer, all_release_dt text, is_cancel integer, is_out integer, is_cooking integer)", ConstantsValue.SQLCONN);

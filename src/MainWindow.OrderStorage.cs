@@ -94,17 +94,17 @@ namespace SelleFen
                             int prod_qty = Convert.ToInt32(d.SelectToken("DATA[" + i + "].PROD_QTY"));
                             string msg = (string)d.SelectToken("DATA[" + i + "].MSG");
 
-                            String ef_1 = "";
-                            String ef_2 = "";
-                            String ef_3 = "";
-                            String ef_4 = "";
-                            String ef_5 = "";
+                            String option_nm1 = "";
+                            String option_nm2 = "";
+                            String option_nm3 = "";
+                            String option_nm4 = "";
+                            String option_nm5 = "";
 
-                            int ef_1_q = 0;
-                            int ef_2_q = 0;
-                            int ef_3_q = 0;
-                            int ef_4_q = 0;
-                            int ef_5_q = 0;
+                            int option_qty1 = 0;
+                            int option_qty2 = 0;
+                            int option_qty3 = 0;
+                            int option_qty4 = 0;
+                            int option_qty5 = 0;
 
                             // Each line needs an OPTION array, which may be empty. Without it this
                             // throws partway through the order, and the rows written so far are
@@ -123,28 +123,28 @@ namespace SelleFen
                                     // "" and 0.
                                     if (j == 0)
                                     {
-                                        ef_1 = option_nm;
-                                        ef_1_q = option_qty;
+                                        option_nm1 = option_nm;
+                                        option_qty1 = option_qty;
                                     }
                                     else if (j == 1)
                                     {
-                                        ef_2 = option_nm;
-                                        ef_2_q = option_qty;
+                                        option_nm2 = option_nm;
+                                        option_qty2 = option_qty;
                                     }
                                     else if (j == 2)
                                     {
-                                        ef_3 = option_nm;
-                                        ef_3_q = option_qty;
+                                        option_nm3 = option_nm;
+                                        option_qty3 = option_qty;
                                     }
                                     else if (j == 3)
                                     {
-                                        ef_4 = option_nm;
-                                        ef_4_q = option_qty;
+                                        option_nm4 = option_nm;
+                                        option_qty4 = option_qty;
                                     }
                                     else if (j == 4)
                                     {
-                                        ef_5 = option_nm;
-                                        ef_5_q = option_qty;
+                                        option_nm5 = option_nm;
+                                        option_qty5 = option_qty;
                                     }
 
 
@@ -154,14 +154,14 @@ namespace SelleFen
                             // sub_idx is the 1-based position of the line within this order.
                             cmd = new SQLiteCommand("insert into order_menu(order_idx , sub_idx, order_no , prod_nm , prod_qty , msg ,  option_nm1 , option_qty1 , option_nm2 , option_qty2 , " +
                                 " option_nm3 , option_qty3 , option_nm4 , option_qty4 , option_nm5 , option_qty5, release_dt, is_cancel ) values(" + ConstantsValue.ORDER_IDX + ", " + (i + 1) + ", " + order_no + ", @prod_nm, "
-                            + prod_qty + ", @msg, @option_nm1, " + ef_1_q + ", @option_nm2, " + ef_2_q + ", @option_nm3, " + ef_3_q + ", @option_nm4, " + ef_4_q + ", @option_nm5, " + ef_5_q + ", '', 0)", ConstantsValue.SQLCONN);
+                            + prod_qty + ", @msg, @option_nm1, " + option_qty1 + ", @option_nm2, " + option_qty2 + ", @option_nm3, " + option_qty3 + ", @option_nm4, " + option_qty4 + ", @option_nm5, " + option_qty5 + ", '', 0)", ConstantsValue.SQLCONN);
                             cmd.Parameters.AddWithValue("@prod_nm", prod_nm ?? "");
                             cmd.Parameters.AddWithValue("@msg", msg ?? "");
-                            cmd.Parameters.AddWithValue("@option_nm1", ef_1 ?? "");
-                            cmd.Parameters.AddWithValue("@option_nm2", ef_2 ?? "");
-                            cmd.Parameters.AddWithValue("@option_nm3", ef_3 ?? "");
-                            cmd.Parameters.AddWithValue("@option_nm4", ef_4 ?? "");
-                            cmd.Parameters.AddWithValue("@option_nm5", ef_5 ?? "");
+                            cmd.Parameters.AddWithValue("@option_nm1", option_nm1 ?? "");
+                            cmd.Parameters.AddWithValue("@option_nm2", option_nm2 ?? "");
+                            cmd.Parameters.AddWithValue("@option_nm3", option_nm3 ?? "");
+                            cmd.Parameters.AddWithValue("@option_nm4", option_nm4 ?? "");
+                            cmd.Parameters.AddWithValue("@option_nm5", option_nm5 ?? "");
                             cmd.ExecuteNonQuery();
                             cmd.Dispose();
                         }
@@ -186,10 +186,10 @@ namespace SelleFen
                     int data_count = data.Count;
                     int row_count_max = 4;
                     // One pass per part; an order with no lines still makes one pass.
-                    int quotient = (data_count - 1) / row_count_max;
-                    quotient += 1;
+                    int part_count = (data_count - 1) / row_count_max;
+                    part_count += 1;
 
-                    for (int seq = 0; seq < quotient; seq++)
+                    for (int seq = 0; seq < part_count; seq++)
                     {
                         // Remove changes the parsed tree, so each pass starts from a fresh full
                         // copy of the message.
@@ -247,17 +247,17 @@ namespace SelleFen
                                 int prod_qty = Convert.ToInt32(d.SelectToken("DATA[" + i + "].PROD_QTY"));
                                 string msg = (string)d.SelectToken("DATA[" + i + "].MSG");
 
-                                String ef_1 = "";
-                                String ef_2 = "";
-                                String ef_3 = "";
-                                String ef_4 = "";
-                                String ef_5 = "";
+                                String option_nm1 = "";
+                                String option_nm2 = "";
+                                String option_nm3 = "";
+                                String option_nm4 = "";
+                                String option_nm5 = "";
 
-                                int ef_1_q = 0;
-                                int ef_2_q = 0;
-                                int ef_3_q = 0;
-                                int ef_4_q = 0;
-                                int ef_5_q = 0;
+                                int option_qty1 = 0;
+                                int option_qty2 = 0;
+                                int option_qty3 = 0;
+                                int option_qty4 = 0;
+                                int option_qty5 = 0;
 
                                 int option_count = ((d.SelectToken("DATA[" + i + "].OPTION"))).Count;
 
@@ -270,28 +270,28 @@ namespace SelleFen
 
                                         if (j == 0)
                                         {
-                                            ef_1 = option_nm;
-                                            ef_1_q = option_qty;
+                                            option_nm1 = option_nm;
+                                            option_qty1 = option_qty;
                                         }
                                         else if (j == 1)
                                         {
-                                            ef_2 = option_nm;
-                                            ef_2_q = option_qty;
+                                            option_nm2 = option_nm;
+                                            option_qty2 = option_qty;
                                         }
                                         else if (j == 2)
                                         {
-                                            ef_3 = option_nm;
-                                            ef_3_q = option_qty;
+                                            option_nm3 = option_nm;
+                                            option_qty3 = option_qty;
                                         }
                                         else if (j == 3)
                                         {
-                                            ef_4 = option_nm;
-                                            ef_4_q = option_qty;
+                                            option_nm4 = option_nm;
+                                            option_qty4 = option_qty;
                                         }
                                         else if (j == 4)
                                         {
-                                            ef_5 = option_nm;
-                                            ef_5_q = option_qty;
+                                            option_nm5 = option_nm;
+                                            option_qty5 = option_qty;
                                         }
                                     }
                                 }
@@ -300,14 +300,14 @@ namespace SelleFen
                                 // trimmed array.
                                 cmd = new SQLiteCommand("insert into order_menu(order_idx , sub_idx, order_no , prod_nm , prod_qty , msg ,  option_nm1 , option_qty1 , option_nm2 , option_qty2 , " +
                                     " option_nm3 , option_qty3 , option_nm4 , option_qty4 , option_nm5 , option_qty5, release_dt, is_cancel ) values(" + ConstantsValue.ORDER_IDX + ", " + (i + 1) + ", " + order_no + ", @prod_nm, "
-                                + prod_qty + ", @msg, @option_nm1, " + ef_1_q + ", @option_nm2, " + ef_2_q + ", @option_nm3, " + ef_3_q + ", @option_nm4, " + ef_4_q + ", @option_nm5, " + ef_5_q + ", '', 0)", ConstantsValue.SQLCONN);
+                                + prod_qty + ", @msg, @option_nm1, " + option_qty1 + ", @option_nm2, " + option_qty2 + ", @option_nm3, " + option_qty3 + ", @option_nm4, " + option_qty4 + ", @option_nm5, " + option_qty5 + ", '', 0)", ConstantsValue.SQLCONN);
                                 cmd.Parameters.AddWithValue("@prod_nm", prod_nm ?? "");
                                 cmd.Parameters.AddWithValue("@msg", msg ?? "");
-                                cmd.Parameters.AddWithValue("@option_nm1", ef_1 ?? "");
-                                cmd.Parameters.AddWithValue("@option_nm2", ef_2 ?? "");
-                                cmd.Parameters.AddWithValue("@option_nm3", ef_3 ?? "");
-                                cmd.Parameters.AddWithValue("@option_nm4", ef_4 ?? "");
-                                cmd.Parameters.AddWithValue("@option_nm5", ef_5 ?? "");
+                                cmd.Parameters.AddWithValue("@option_nm1", option_nm1 ?? "");
+                                cmd.Parameters.AddWithValue("@option_nm2", option_nm2 ?? "");
+                                cmd.Parameters.AddWithValue("@option_nm3", option_nm3 ?? "");
+                                cmd.Parameters.AddWithValue("@option_nm4", option_nm4 ?? "");
+                                cmd.Parameters.AddWithValue("@option_nm5", option_nm5 ?? "");
                                 cmd.ExecuteNonQuery();
                                 cmd.Dispose();
                             }

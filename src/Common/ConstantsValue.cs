@@ -18,7 +18,7 @@ namespace SelleFen.Common
 		/// The date is fixed at startup, so a process running past midnight keeps writing the
 		/// previous day's file, e.g. db\2020_12_28.order.db.
 		/// </summary>
-		public static string ORDER_DB_FIlE = Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName) + "\\db\\" + DateTime.Now.ToString("yyyy_MM_dd") + ".order.db";
+		public static string ORDER_DB_FILE = Path.GetDirectoryName(System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName) + "\\db\\" + DateTime.Now.ToString("yyyy_MM_dd") + ".order.db";
 
         /// <summary>
         /// One shared player, so starting a new alert stops the current one.

@@ -64,7 +64,7 @@ namespace SelleFen.Common
 				di = Directory.CreateDirectory(LOG_DIRECTORY);
 			}
 
-			// The db folder used by ORDER_DB_FIlE is created here too.
+			// The db folder used by ORDER_DB_FILE is created here too.
 			if (!Directory.Exists(LOG_DB_DIRECTORY))
 			{
 				di = Directory.CreateDirectory(LOG_DB_DIRECTORY);

@@ -33,7 +33,7 @@ namespace SelleFen.Common
 		/// <summary>
 		/// Private, so it is not serialized. Load sets it so Save writes back to the same file.
 		/// </summary>
-		private string dbpath;
+		private string configPath;
 
 		public XMLConfig()
 		{
@@ -58,7 +58,7 @@ namespace SelleFen.Common
             {
                 m = new XMLConfig();
             }
-            m.dbpath = path;
+            m.configPath = path;
 			return m;
 		}
 
@@ -76,7 +76,7 @@ namespace SelleFen.Common
 			ns.Add("", "");
 
 			// Overwrites the whole file.
-			StreamWriter sw = File.CreateText(dbpath);
+			StreamWriter sw = File.CreateText(configPath);
 			ser.Serialize(sw, this, ns);
 			sw.Close();
 		}
