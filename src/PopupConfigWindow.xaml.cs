@@ -30,19 +30,15 @@ namespace SelleFen
                 // Shows the stored SERVER_IP; saving writes this box back into SERVER_IP.
                 TextBoxPosIP.Text = Common.ConstantsValue.config.SERVER_IP;
 
-                string DID_IP = Common.ConstantsValue.config.DID_IP;
-                TextBoxDidIP.Text = DID_IP;
+                TextBoxDidIP.Text = Common.ConstantsValue.config.DID_IP;
 
-                string FONT_SIZE = Common.ConstantsValue.config.FONT_SIZE.ToString();
-                TextBoxFontSize.Text = FONT_SIZE;
+                TextBoxFontSize.Text = Common.ConstantsValue.config.FONT_SIZE.ToString();
 
-                string callSort = Common.ConstantsValue.config.ORDER_SORT.ToString();
                 // Set through Text on an editable ComboBox, so a stored value missing from the
                 // list still shows.
-                cbxCallSort.Text = callSort;
+                cbxCallSort.Text = Common.ConstantsValue.config.ORDER_SORT;
 
-                string cbxScroll = Common.ConstantsValue.config.MENU_SCROLL.ToString();
-                cbxMenuScroll.Text = cbxScroll;
+                cbxMenuScroll.Text = Common.ConstantsValue.config.MENU_SCROLL;
 
             }
             catch (Exception ex)
@@ -82,9 +78,9 @@ namespace SelleFen
                     TextBoxFontSize.Focus();
                     return;
                 }
-                int tmp = Convert.ToInt16(TextBoxFontSize.Text);
+                int fontSize = Convert.ToInt16(TextBoxFontSize.Text);
                 // Inclusive range: 16 is rejected, 17 and 26 are accepted.
-                if (tmp < 17 || tmp > 26)
+                if (fontSize < 17 || fontSize > 26)
                 {
                     MessageBox.Show("폰트크기 범위는 17 ~ 26 입니다.");
                     TextBoxFontSize.Focus();
