@@ -127,8 +127,6 @@ namespace SelleFen
                 // The label text goes out exactly as typed: zero to three digits, leading zeros
                 // kept, and an empty string when nothing has been entered.
                 mainWindow.CallDIDByManual(LabelCallNumber.Content.ToString());
-                System.Action E = (() => { return; });
-                Dispatcher.BeginInvoke(E);
             }
             catch (Exception)
             {

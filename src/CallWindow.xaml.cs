@@ -93,13 +93,6 @@ namespace SelleFen
                 // digit was entered, or have leading zeros such as "0042". It is never more than
                 // four characters.
                 didCallCallback(LabelCallNumber.Content.ToString());
-
-                this.Dispatcher.BeginInvoke((Action)(() =>
-                {
-
-                }));
-
-
             }
             catch (Exception) {
                 // ShowDialog blocks the keypad until the error dialog is dismissed. The typed

@@ -63,9 +63,9 @@ namespace SelleFen {
                     SQLiteDataReader reader1 = cmd1.ExecuteReader();
                     try {
                         while (reader1.Read()) {
-                            // Only slots 1 to 8 are filled, whatever ORDER_SLOT_COUNT is. Any further
-                            // rows are still read, and order_slot still advances past them.
-                            if (order_slot >= 1 && order_slot <= 8) {
+                            // Only slots 1 to ORDER_SLOT_COUNT are filled. Any further rows are
+                            // still read, and order_slot still advances past them.
+                            if (order_slot >= 1 && order_slot <= ConstantsValue.ORDER_SLOT_COUNT) {
                                 string storeName = reader1["store_name"].ToString();
                                 // This is set on every row, so the label ends with the store name of
                                 // the last row read.
@@ -183,7 +183,7 @@ namespace SelleFen {
                    
                     // The second, fourth and later even-numbered rows get a light grey background.
                     if (subMenuLine%2==1) {
-                        orderMenuControl.Background = new SolidColorBrush(Color.FromArgb((byte)255,(byte)243, (byte)243, (byte)243));
+                        orderMenuControl.Background = new SolidColorBrush(Color.FromArgb(255,243, 243, 243));
                     } 
                     #endregion
 
@@ -208,10 +208,10 @@ namespace SelleFen {
                     if (Convert.ToInt32(reader1["is_cancel"])==1) {
                         Uri uri = new Uri(@"Resources/end 38x30.png", UriKind.Relative);
                         orderMenuControl.ButtonReleaseOne.Source = new BitmapImage(uri);
-                        orderMenuControl.LabelProdName.Foreground = new SolidColorBrush(Color.FromArgb((byte)255, (byte)209, (byte)209, (byte)209));
-                        orderMenuControl.LabelProdQty.Foreground = new SolidColorBrush(Color.FromArgb((byte)255, (byte)209, (byte)209, (byte)209));
-                        orderMenuControl.LabelOption1.Foreground = new SolidColorBrush(Color.FromArgb((byte)255, (byte)209, (byte)209, (byte)209));
-                        orderMenuControl.LabelMsg.Foreground = new SolidColorBrush(Color.FromArgb((byte)255, (byte)218, (byte)218, (byte)218));
+                        orderMenuControl.LabelProdName.Foreground = new SolidColorBrush(Color.FromArgb(255, 209, 209, 209));
+                        orderMenuControl.LabelProdQty.Foreground = new SolidColorBrush(Color.FromArgb(255, 209, 209, 209));
+                        orderMenuControl.LabelOption1.Foreground = new SolidColorBrush(Color.FromArgb(255, 209, 209, 209));
+                        orderMenuControl.LabelMsg.Foreground = new SolidColorBrush(Color.FromArgb(255, 218, 218, 218));
                     }
 
                     var option2 = (string)reader1["OPTION_NM2"];
