@@ -16,11 +16,10 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 
 namespace SelleFen
-
-/// <summary>
-/// MainWindow.xaml에 대한 상호 작용 논리
-/// </summary>
 {
+    /// <summary>
+    /// MainWindow.xaml에 대한 상호 작용 논리
+    /// </summary>
     public partial class MainWindow : Window
     {
         System.Timers.Timer NowTimer = null;
