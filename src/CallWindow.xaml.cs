@@ -1,10 +1,7 @@
 using System;
-using System.IO.Ports;
 using System.Windows;
-using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
-using System.Windows.Media.Animation;
 
 namespace SelleFen
 {

@@ -1,24 +1,13 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
-using System.Net.Mail;
-using System.Net.WebSockets;
-using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using SelleFen.Common;
-using Image = System.Windows.Controls.Image;
-using Panel = System.Windows.Controls.Panel;
-using Screen = System.Windows.Forms.Screen;
-using Socket = System.Net.Sockets.Socket;
 
 namespace SelleFen
 {

@@ -1,11 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Windows;
-using System.Windows.Media.Animation;
 using SelleFen.Common;
 using System.Data.SQLite;
 using Newtonsoft.Json;
-using System.Net.Sockets;
 
 namespace SelleFen
 {

@@ -2,18 +2,13 @@ using Newtonsoft.Json.Linq;
 using SelleFen.Common;
 using SelleFen.NetLib;
 using System;
-using System.Data;
 using System.IO;
 using System.Net;
 using System.Net.NetworkInformation;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Animation;
-using System.Windows.Threading;
 
 namespace SelleFen
 {

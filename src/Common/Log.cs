@@ -1,9 +1,6 @@
 using System;
-using System.Text;
 using System.IO;
 using System.Threading;
-using SelleFen.Common;
-using System.Diagnostics;
 
 namespace SelleFen.Common
 {
